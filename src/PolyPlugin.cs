@@ -26,9 +26,9 @@ namespace PolyRadius
 		private Layer inlayer;
 		private Layer outlayer;
 		private Layer otherlayer;
-		Color c1 = System.Drawing.Color.Red;
-		Color c2 = System.Drawing.Color.Cyan;
-		Color c3 = System.Drawing.Color.White;
+		Color incolor = System.Drawing.Color.Red;
+		Color outcolor = System.Drawing.Color.Cyan;
+		Color othercolor = System.Drawing.Color.White;
 		private static ICADView myview = CamBam.UI.CamBamUI.MainUI.ActiveView;
 
 		public void main()
@@ -39,8 +39,8 @@ namespace PolyRadius
 			List<Arc2F> listArc = new List<Arc2F>();
 			Arc2F arc = new Arc2F();
 			double rmin = 0;
-			double Rmax = 0;
-			object temp = new object();
+			double rminOuter = 0;
+			object segment = new object();
 
 			addLayers();
 
@@ -52,10 +52,10 @@ namespace PolyRadius
 					// in the order the arcs appear along the polyline.
 					for (k = 0, i = poly.NumSegments; k <= i - 1; k++)
 					{
-						temp = poly.GetSegment(k);
-						if (temp.GetType().ToString() == "CamBam.Geom.Arc2F")
+						segment = poly.GetSegment(k);
+						if (segment.GetType().ToString() == "CamBam.Geom.Arc2F")
 						{
-							arc = (Arc2F)temp;
+							arc = (Arc2F)segment;
 							listArc.Add(arc);
 
 							// On a clockwise polyline negative-bulge arcs count as inner, on a
@@ -82,16 +82,16 @@ namespace PolyRadius
 									}
 									else
 									{
-										if (Rmax != 0)
+										if (rminOuter != 0)
 										{
-											if (arc.Radius < Rmax)
+											if (arc.Radius < rminOuter)
 											{
-												Rmax = arc.Radius;
+												rminOuter = arc.Radius;
 											}
 										}
 										else
 										{
-											Rmax = arc.Radius;
+											rminOuter = arc.Radius;
 										}
 									}
 									break;
@@ -125,16 +125,16 @@ namespace PolyRadius
 									}
 									else
 									{
-										if (Rmax != 0)
+										if (rminOuter != 0)
 										{
-											if (arc.Radius < Rmax)
+											if (arc.Radius < rminOuter)
 											{
-												Rmax = arc.Radius;
+												rminOuter = arc.Radius;
 											}
 										}
 										else
 										{
-											Rmax = arc.Radius;
+											rminOuter = arc.Radius;
 										}
 									}
 									break;
@@ -145,7 +145,7 @@ namespace PolyRadius
 					if (poly.Direction != RotationDirection.None)
 					{
 						ThisApplication.AddLogMessage("The minimum inner radius of the polyline #: " + ent.ID + " is: " + string.Format("{0:0.00##}", rmin));
-						ThisApplication.AddLogMessage("The minimum outer radius of the polyline #: " + ent.ID + " is: " + string.Format("{0:0.00##}", Rmax));
+						ThisApplication.AddLogMessage("The minimum outer radius of the polyline #: " + ent.ID + " is: " + string.Format("{0:0.00##}", rminOuter));
 						ThisApplication.AddLogMessage("");
 					}
 					else
@@ -155,87 +155,87 @@ namespace PolyRadius
 					// Minima must be final before labelling, since each label is placed by
 					// comparing against them; they are reset afterwards so one polyline cannot
 					// affect the next.
-					Read_list(listArc, rmin, Rmax, poly.Direction);
+					labelArcs(listArc, rmin, rminOuter, poly.Direction);
 					rmin = 0;
-					Rmax = 0;
+					rminOuter = 0;
 					listArc.Clear();
 					ThisApplication.AddLogMessage("");
 				}
 		}
-		private void Read_list(List<Arc2F> aa, double ri, double re, RotationDirection d)
+		private void labelArcs(List<Arc2F> arcs, double rmin, double rminOuter, RotationDirection direction)
 		{
 			Point3F cen = new Point3F();
 			// One MText is reused for all labels; only clones are added, so each arc keeps its own
 			// text and position.
-			MText T =new MText();
-			PointList p = new PointList();
-			double bulge;
+			MText label =new MText();
+			PointList centres = new PointList();
+			double innersign;
 			bool set = false;
 
-			T.Height = TXT_SIZE;
-			T.TextAlignmentH=0;
-			T.TextAlignmentV=TextAlignmentV.Bottom;
-			T.Font = TXT_FONT;
+			label.Height = TXT_SIZE;
+			label.TextAlignmentH=0;
+			label.TextAlignmentV=TextAlignmentV.Bottom;
+			label.Font = TXT_FONT;
 
-			foreach (Arc2F a in aa)
+			foreach (Arc2F a in arcs)
 			{
 				Arc2F arc = a;
-				T.Text = TXT_LEAD + string.Format("{0:0.0###}", arc.Radius);
+				label.Text = TXT_LEAD + string.Format("{0:0.0###}", arc.Radius);
 				cen.X = arc.Center.X;
 				cen.Y = arc.Center.Y;
-				T.P1 = cen;
+				label.P1 = cen;
 				// Maps the direction to the bulge sign that marks an inner arc, matching the
 				// classification in main.
-				if (d < RotationDirection.None)
+				if (direction < RotationDirection.None)
 				{
-					bulge = -1;
+					innersign = -1;
 				}
 				else
 				{
-					bulge = 1;
+					innersign = 1;
 				}
-				if (d != RotationDirection.None)
+				if (direction != RotationDirection.None)
 				{
-					if (arc.Bulge * bulge > 0)
+					if (arc.Bulge * innersign > 0)
 					{
 						// An arc goes on the minimum layer when its radius exceeds the minimum by
 						// less than 1e-7, e.g. 2.00000005 against 2.
-						if((arc.Radius - ri) < Math.Abs(1e-7))
+						if((arc.Radius - rmin) < Math.Abs(1e-7))
 						{
-							myfile.Add(T.Clone(), inlayer);
+							myfile.Add(label.Clone(), inlayer);
 							set = true;
 						}
 					}
 					else
 					{
-						if((arc.Radius - re) < Math.Abs(1e-7))
+						if((arc.Radius - rminOuter) < Math.Abs(1e-7))
 						{
-							myfile.Add(T.Clone(), outlayer);
+							myfile.Add(label.Clone(), outlayer);
 							set = true;
 						}
 					}
 				}
 				else
 				{
-					if ((arc.Radius - ri) < Math.Abs(1e-7))
+					if ((arc.Radius - rmin) < Math.Abs(1e-7))
 					{
-						myfile.Add(T.Clone(), inlayer);
+						myfile.Add(label.Clone(), inlayer);
 						set = true;
 					}
 				}
 				if(!set)
 				{
-					myfile.Add(T.Clone(),otherlayer);
+					myfile.Add(label.Clone(),otherlayer);
 				}
 				else
 				{
 					// Cleared so the next arc starts unassigned.
 					set = false;
 				}
-				p.Add(cen);
+				centres.Add(cen);
 			}
 			// All arc centres of this polyline become one point list on the other-arcs layer.
-			myfile.Add(p.Clone(), otherlayer);
+			myfile.Add(centres.Clone(), otherlayer);
 			myview.RefreshView();
 		}
 
@@ -245,37 +245,37 @@ namespace PolyRadius
 			if(!myfile.HasLayer(IN_LAYER))
 			{
 				inlayer = myfile.CreateLayer(IN_LAYER);
-				inlayer.Color = c1;
+				inlayer.Color = incolor;
 
 			}
 			else
 			{
 				myfile.SetActiveLayer(IN_LAYER);
 				inlayer =myfile.ActiveLayer;
-				inlayer.Color = c1;
+				inlayer.Color = incolor;
 			}
 			if(!myfile.HasLayer(OUT_LAYER))
 			{
 
 				outlayer = myfile.CreateLayer(OUT_LAYER);
-				outlayer.Color = c2;
+				outlayer.Color = outcolor;
 			}
 			else
 			{
 				myfile.SetActiveLayer(OUT_LAYER);
 				outlayer = myfile.ActiveLayer;
-				outlayer.Color = c2;
+				outlayer.Color = outcolor;
 			}
 			if(!myfile.HasLayer(OTHER_LAYER))
 			{
 				otherlayer = myfile.CreateLayer(OTHER_LAYER);
-				otherlayer.Color = c3;
+				otherlayer.Color = othercolor;
 			}
 			else
 			{
 				myfile.SetActiveLayer(OTHER_LAYER);
 				otherlayer =myfile.ActiveLayer;
-				otherlayer.Color = c3;
+				otherlayer.Color = othercolor;
 			}
 			myview.DrawingTree.ReloadTree();
 		}
