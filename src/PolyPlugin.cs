@@ -34,13 +34,11 @@ namespace PolyRadius
 		public void main()
 		{
 			Polyline poly = new Polyline();
-			int k = 0;
-			int i;
 			List<Arc2F> listArc = new List<Arc2F>();
-			Arc2F arc = new Arc2F();
+			Arc2F arc;
 			double rmin = 0;
 			double rminOuter = 0;
-			object segment = new object();
+			object segment;
 
 			addLayers();
 
@@ -50,7 +48,7 @@ namespace PolyRadius
 					poly.CloneFrom(ent);
 					// Segments are visited in index order, so labels and centre points are added
 					// in the order the arcs appear along the polyline.
-					for (k = 0, i = poly.NumSegments; k <= i - 1; k++)
+					for (int k = 0; k < poly.NumSegments; k++)
 					{
 						segment = poly.GetSegment(k);
 						if (segment.GetType().ToString() == "CamBam.Geom.Arc2F")
@@ -177,9 +175,8 @@ namespace PolyRadius
 			label.TextAlignmentV=TextAlignmentV.Bottom;
 			label.Font = TXT_FONT;
 
-			foreach (Arc2F a in arcs)
+			foreach (Arc2F arc in arcs)
 			{
-				Arc2F arc = a;
 				label.Text = TXT_LEAD + string.Format("{0:0.0###}", arc.Radius);
 				cen.X = arc.Center.X;
 				cen.Y = arc.Center.Y;
@@ -200,7 +197,7 @@ namespace PolyRadius
 					{
 						// An arc goes on the minimum layer when its radius exceeds the minimum by
 						// less than 1e-7, e.g. 2.00000005 against 2.
-						if((arc.Radius - rmin) < Math.Abs(1e-7))
+						if((arc.Radius - rmin) < 1e-7)
 						{
 							myfile.Add(label.Clone(), inlayer);
 							set = true;
@@ -208,7 +205,7 @@ namespace PolyRadius
 					}
 					else
 					{
-						if((arc.Radius - rminOuter) < Math.Abs(1e-7))
+						if((arc.Radius - rminOuter) < 1e-7)
 						{
 							myfile.Add(label.Clone(), outlayer);
 							set = true;
@@ -217,7 +214,7 @@ namespace PolyRadius
 				}
 				else
 				{
-					if ((arc.Radius - rmin) < Math.Abs(1e-7))
+					if ((arc.Radius - rmin) < 1e-7)
 					{
 						myfile.Add(label.Clone(), inlayer);
 						set = true;
