@@ -10,7 +10,7 @@ namespace PolyRadius
 		/// Called by CamBam at load time; adds one entry to the Plugins menu that runs the radius
 		/// check on each click.
 		/// </summary>
-		public static void InitPlugin(CamBam.UI.CamBamUI ui)
+		public static void InitPlugin(CamBamUI ui)
 		{
 			ToolStripMenuItem plugin = new ToolStripMenuItem();
 			plugin.Text = "PolyRadius v1.2";

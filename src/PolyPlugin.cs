@@ -26,10 +26,10 @@ namespace PolyRadius
 		private Layer inlayer;
 		private Layer outlayer;
 		private Layer otherlayer;
-		Color incolor = System.Drawing.Color.Red;
-		Color outcolor = System.Drawing.Color.Cyan;
-		Color othercolor = System.Drawing.Color.White;
-		private static ICADView myview = CamBam.UI.CamBamUI.MainUI.ActiveView;
+		Color incolor = Color.Red;
+		Color outcolor = Color.Cyan;
+		Color othercolor = Color.White;
+		private static ICADView myview = CamBamUI.MainUI.ActiveView;
 
 		public void main()
 		{
